@@ -180,6 +180,7 @@ namespace QuadSequencer.Forms
                 Device.Open();
 
                 Device.Apply( Device.HWSettings );
+                SetPlateType();
             }
 
             // args[0] is the program path, so a file to open starts at index 1. It is opened after
