@@ -1,8 +1,13 @@
-// SKELETON: to be replaced
 using System.Windows.Forms;
+
 namespace QuadSequencer.Forms
 {
     public partial class About : Form
     {
+        public About()
+        {
+            InitializeComponent();
+            lblVersion.Text = Program.VerString();
+        }
     }
 }
