@@ -13,13 +13,19 @@ namespace QuadSequencer.Tests
     {
     }
 
-    public class AppFixture
+    public class AppFixture : IDisposable
     {
+        readonly string Dir = Path.Combine(Path.GetTempPath(), "QuadSequencer.Tests." + Guid.NewGuid().ToString("N"));
+
         public AppFixture()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "QuadSequencer.Tests." + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+            Directory.CreateDirectory(Dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Dir, true);
         }
     }
 }
