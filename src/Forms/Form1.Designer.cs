@@ -404,8 +404,8 @@ namespace QuadSequencer.Forms
             this.tabControl1.Controls.Add(this.tbSequence);
             this.tabControl1.Controls.Add(this.tbImmediate);
             this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tabControl1.Location = new System.Drawing.Point(0, 124);
             this.tabControl1.ItemSize = new System.Drawing.Size(80, 18);
+            this.tabControl1.Location = new System.Drawing.Point(0, 124);
             this.tabControl1.Name = "tabControl1";
             this.tabControl1.SelectedIndex = 0;
             this.tabControl1.Size = new System.Drawing.Size(984, 462);
