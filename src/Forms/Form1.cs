@@ -547,15 +547,16 @@ namespace QuadSequencer.Forms
         {
             programEditor1.EndEditing();
 
-            if (Device != null)
-            {
-                Disarm();
-                Device.Disconnect();
-            }
             if (!DirtyCheck())
             {
                 e.Cancel = true;
                 return;
+            }
+            if (Device != null)
+            {
+                StopRun();
+                Disarm();
+                Device.Disconnect();
             }
 
             SaveLocAndSize();
@@ -631,6 +632,7 @@ namespace QuadSequencer.Forms
             catch (Exception ee)
             {
                 MessageBox.Show("Error loading file\n" + ee.Message, OriginalTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
 
             if (setCurrentFilename)
@@ -638,7 +640,7 @@ namespace QuadSequencer.Forms
                 this.RecentFiles.Add(filename);
                 FillRecentFiles();
             }
-            // Re-applied after every load, whether or not the load succeeded.
+            // Re-applied after every load that succeeded.
             HWSettingsChanged();
         }
 
@@ -889,11 +891,12 @@ namespace QuadSequencer.Forms
             currentprog.Restart();
             programEditor1.UpdateCounts();
 
-            // preppedstep, when set, is the step already prepared during the previous step's wait.
-            // Otherwise the next step comes from the program. A null step or AbortRun ends the
-            // run.
+            // preppedstep, when set, is the step already prepared during the previous step's wait,
+            // and is used once. Otherwise the next step comes from the program. A null step or
+            // AbortRun ends the run.
             while ((step = preppedstep ?? currentprog.NextStep(out stepnum)) != null && !AbortRun)
             {
+                preppedstep = null;
                 string stepName = "#" + (stepnum + 1);
                 if (!String.IsNullOrEmpty(step.Name))
                     stepName += " : " + step.Name;
@@ -1067,16 +1070,18 @@ namespace QuadSequencer.Forms
         }
         #region Stop
         /// <summary>
-        /// Join blocks the calling thread until the run thread leaves its loop. RunThread is kept
-        /// after a run ends, and joining a finished thread returns at once. The pause is cleared
-        /// afterwards so the next run starts unpaused.
+        /// Waits until the run thread leaves its loop, handling this thread's messages meanwhile,
+        /// so a run thread waiting in Invoke can finish. RunThread is kept after a run ends, and
+        /// joining a finished thread returns at once. The pause is cleared afterwards so the next
+        /// run starts unpaused.
         /// </summary>
         void StopRun()
         {
             if (RunThread != null)
             {
                 AbortRun = true;
-                RunThread.Join();
+                while (!RunThread.Join(10))
+                    Application.DoEvents();
                 PauseRun = false;
             }
         }
@@ -1124,6 +1129,7 @@ namespace QuadSequencer.Forms
                         // OpenChartWindow.
                         LogFilename = SaveCSVDlg.FileName;
                         LogFileMode = FileMode.Create;
+                        LogHeader = true;
                         // An existing file is appended to by default. If it has content, Yes
                         // truncates, Cancel turns logging off, and No appends without writing a
                         // header again.

@@ -340,9 +340,9 @@ namespace QuadSequencer.Forms
         }
 
         /// <summary>
-        /// Typed output values must be whole numbers, or the edit is refused. 0 becomes Ground.
-        /// Other values are pulled into ±100..±3000: 50 -&gt; 100, -50 -&gt; -100, 5000 -&gt; 3000,
-        /// -4000 -&gt; -3000.
+        /// Typed output values must be whole numbers or a mode name from the list, or the edit is
+        /// refused. 0 becomes Ground. Other values are pulled into ±100..±3000: 50 -&gt; 100, -50
+        /// -&gt; -100, 5000 -&gt; 3000, -4000 -&gt; -3000.
         /// </summary>
         private void cbo_ValidateOutputVoltage(object sender, CancelEventArgs e)
         {
@@ -351,10 +351,10 @@ namespace QuadSequencer.Forms
             DataGridView dgv = cb.EditingControlDataGridView;
             object o = cb.Text;
             int v;
-            // Validate that number is an integer
+            // Validate that number is an integer; the mode names follow "<Enter V>" in the list
             if (!(o is string) || !Int32.TryParse(o as string, out v))
             {
-                e.Cancel = true;
+                e.Cancel = cb.Items.IndexOf(o) < 1;
                 return;
             }
             // Convert 0 to ground

@@ -30,7 +30,7 @@ namespace QuadSequencer.Forms
         {
             // The fill width is Value percent of the label, for example 40 on a width of 200 fills
             // 80 pixels; the designer always shows 50 percent.
-            pe.Graphics.FillRectangle(new SolidBrush(Color.LimeGreen), 0, 0, (DesignMode ? 50 : Value) * Width / 100, Height);
+            pe.Graphics.FillRectangle(Brushes.LimeGreen, 0, 0, (DesignMode ? 50 : Value) * Width / 100, Height);
 
             // Base painting runs after the fill so the text is drawn over the bar.
             base.OnPaint(pe);

@@ -56,6 +56,36 @@ namespace QuadSequencer.Tests
             }
         }
 
+        [Fact]
+        public void GridOutputTakesAModeFromTheListAndRefusesOtherText()
+        {
+            using (var parent = new Form())
+            {
+                var editor = new ProgramEditor { Dock = DockStyle.Fill };
+                parent.Controls.Add(editor);
+                parent.Show();
+                editor.SetDevice(new Sim430(parent));
+                editor.AddBlankRow();
+                var grid = (DataGridView)editor.Controls.Find("dgvGrid", true)[0];
+                // Mono makes the grid's BindingContext on its first use, in BeginEdit here, and ends
+                // that edit; made first, the edit stays open as it does after a click.
+                Assert.NotNull(grid.BindingContext);
+                editor.GotoOutput(1);
+                grid.BeginEdit(true);
+                var combo = (ComboBox)grid.EditingControl;
+
+                foreach (string text in new[] { "Ground", "<Enter V>", "12a" })
+                {
+                    combo.Text = text;
+                    var e = new CancelEventArgs();
+                    typeof(Control).GetMethod("OnValidating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(combo, new object[] { e });
+                    Assert.Equal(text != "Ground", e.Cancel);
+                }
+                foreach (var f in parent.OwnedForms)
+                    f.Dispose();
+            }
+        }
+
         class ClickPlate : CrossPlate
         {
             public void ClickAt(Point p)
