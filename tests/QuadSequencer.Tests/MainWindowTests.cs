@@ -45,19 +45,21 @@ namespace QuadSequencer.Tests
 
         static void Close(Form1 form, FormClosingEventArgs e, DialogResult answer)
         {
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, a) =>
+            // Answers the save prompt; disposed with the call, so it can answer no later box.
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
-                foreach (Form f in Application.OpenForms)
-                    if (f.Modal)
-                    {
-                        timer.Dispose();
-                        f.DialogResult = answer;
-                        return;
-                    }
-            };
-            timer.Start();
-            Call(form, "Form1_FormClosing", form, e);
+                timer.Tick += (s, a) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f.Modal)
+                        {
+                            f.DialogResult = answer;
+                            return;
+                        }
+                };
+                timer.Start();
+                Call(form, "Form1_FormClosing", form, e);
+            }
         }
 
         [Fact]
