@@ -364,10 +364,10 @@ namespace QuadSequencer.Forms
                 return;
             }
             // Cap extreme values
-            if (v > 3000) v = 3000;
-            else if (v < 0 && v > -100) v = -100;
-            else if (v < -3000) v = -3000;
-            else if (v >= 0 && v < 100) v = 100;
+            if (v > I430.MaxVoltage) v = I430.MaxVoltage;
+            else if (v < 0 && v > -I430.MinVoltage) v = -I430.MinVoltage;
+            else if (v < -I430.MaxVoltage) v = -I430.MaxVoltage;
+            else if (v >= 0 && v < I430.MinVoltage) v = I430.MinVoltage;
 
             // Add our new voltage as an option
             SetGridComboOptions(v);
