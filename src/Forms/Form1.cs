@@ -1225,10 +1225,10 @@ namespace QuadSequencer.Forms
                 }
             }
             else
-                CloseToolip();
+                CloseToolTip();
         }
 
-        private void CloseToolip()
+        private void CloseToolTip()
         {
             Control current = toolTip1.Tag as Control;
             if (current != null)
@@ -1240,7 +1240,7 @@ namespace QuadSequencer.Forms
 
         private void Form1_MouseLeave(object sender, EventArgs e)
         {
-            CloseToolip();
+            CloseToolTip();
         }
 
         #endregion
