@@ -880,7 +880,7 @@ namespace QuadSequencer.Forms
         void RunThreadFunc()
         {
             QHVS currentprog = programEditor1.Data;
-            bool outstepddone = false;
+            bool nextStepPrepared = false;
             QHVS.ProgramStep step;
             QHVS.ProgramStep preppedstep = null;
             int stepnum = 0;
@@ -942,9 +942,9 @@ namespace QuadSequencer.Forms
                 // is prepared and done together.
                 this.Invoke((MethodInvoker)(() =>
                 {
-                    ApplyStateChange(step.State, outstepddone ? StateChangeOption.Do : StateChangeOption.PrepareAndDo);
+                    ApplyStateChange(step.State, nextStepPrepared ? StateChangeOption.Do : StateChangeOption.PrepareAndDo);
                     doingStep = false;
-                    outstepddone = false;
+                    nextStepPrepared = false;
                }));
 
                 // Duration is in seconds and truncated to whole milliseconds; 1.2345 s gives 1234
@@ -959,14 +959,14 @@ namespace QuadSequencer.Forms
                     if (AbortRun)
                         break;
 
-                    // Prepares the following step once per step. outstepddone tells the next
+                    // Prepares the following step once per step. nextStepPrepared tells the next
                     // iteration that only Do is left to send.
-                    if (!outstepddone && !doingStep )       // prepare the next step
+                    if (!nextStepPrepared && !doingStep )       // prepare the next step
                     {
                         preppedstep = currentprog.NextStep(out stepnum);
                         if ( preppedstep != null )
                             ApplyStateChange(preppedstep.State, StateChangeOption.Prepare);
-                        outstepddone = true;
+                        nextStepPrepared = true;
                     }
 
                     if (PauseRun)
