@@ -145,14 +145,14 @@ namespace QuadSequencer.Forms
         void ProgramEditorRowChanged(int n, bool first, bool last, bool emptyprogram)
         {
             // n of -1 means no row is selected.
-            bool RN = !emptyprogram && (n != -1);
+            bool rowSelected = !emptyprogram && (n != -1);
 
-            moveRowUpToolStripMenuItem.Enabled = !first && RN;
-            moveRowDownToolStripMenuItem.Enabled = !last && RN;
-            deleteRowToolStripMenuItem.Enabled = RN;
-            bnProgDelete.Enabled = RN;
-            duplicateRowToolStripMenuItem.Enabled = RN;
-            executeRowToolStripMenuItem.Enabled = ((Device != null) && (Device.Armed)) && RN;
+            moveRowUpToolStripMenuItem.Enabled = !first && rowSelected;
+            moveRowDownToolStripMenuItem.Enabled = !last && rowSelected;
+            deleteRowToolStripMenuItem.Enabled = rowSelected;
+            bnProgDelete.Enabled = rowSelected;
+            duplicateRowToolStripMenuItem.Enabled = rowSelected;
+            executeRowToolStripMenuItem.Enabled = ((Device != null) && (Device.Armed)) && rowSelected;
         }
 
         private void Form1_Shown(object sender, EventArgs e)
@@ -796,9 +796,9 @@ namespace QuadSequencer.Forms
 
         bool CheckProgram()
         {
-            QHVS will = programEditor1.Data;
+            QHVS sequence = programEditor1.Data;
 
-            if (!will.ProgramValid())
+            if (!sequence.ProgramValid())
             {
                 // Refreshes the grid so the cells with errors are shown.
                 programEditor1.FillGridFromProgram();
@@ -806,19 +806,19 @@ namespace QuadSequencer.Forms
                 StringBuilder sb = new StringBuilder();
                 int stepn = 0;
                 int errc = 0;
-                foreach (QHVS.ProgramStep pgn in programEditor1.Data.Program)
+                foreach (QHVS.ProgramStep step in programEditor1.Data.Program)
                 {
                     // Step numbers in the message are 1-based.
                     stepn++;
-                    foreach (var err in pgn.Errors)
+                    foreach (var err in step.Errors)
                     {
                         sb.Append("Step #");
                         sb.Append(stepn);
 
-                        if (!String.IsNullOrEmpty(pgn.Name))
+                        if (!String.IsNullOrEmpty(step.Name))
                         {
                             sb.Append(" : ");
-                            sb.Append(pgn.Name);
+                            sb.Append(step.Name);
                         }
                         sb.Append(" - ");
                         sb.AppendLine(err.Description);
