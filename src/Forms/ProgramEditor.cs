@@ -521,25 +521,25 @@ namespace QuadSequencer.Forms
         private void SetGridComboOptions(bool extravalue, int alsoAddV)
         {
             // This makes unique values into a sorted set of options
-            List<int> l = new List<int>();
-            List<string> ls = new List<string>();
+            List<int> voltages = new List<int>();
+            List<string> stepNames = new List<string>();
             if (Data == null || Device == null) return;
             foreach (var step in Data.Program)
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    if (!string.IsNullOrEmpty(step.Name) && !ls.Contains(step.Name))
+                    if (!string.IsNullOrEmpty(step.Name) && !stepNames.Contains(step.Name))
                     {
-                        ls.Add(step.Name);
+                        stepNames.Add(step.Name);
                     }
                     if (step.State.Output[i] != QHVS.Mode.ApplyV) continue;
                     int t = step.State.Voltage[i];
-                    if (!l.Contains(t)) l.Add(t);
+                    if (!voltages.Contains(t)) voltages.Add(t);
                 }
             }
             // If we are applying an extra one, add that value
-            if (extravalue && !l.Contains(alsoAddV)) l.Add(alsoAddV);
-            l.Sort();
+            if (extravalue && !voltages.Contains(alsoAddV)) voltages.Add(alsoAddV);
+            voltages.Sort();
 
             // Options for grid
             foreach (DataGridViewComboBoxColumn cbo in OutputColumns)
@@ -551,13 +551,13 @@ namespace QuadSequencer.Forms
                     QHVS.ModeName(QHVS.Mode.Ground),
                     QHVS.ModeName(QHVS.Mode.MeasureV)
                 });
-                foreach (int n in l) cbo.Items.Add(n.ToString());
+                foreach (int n in voltages) cbo.Items.Add(n.ToString());
             }
 
             colRepeatTarget.Items.Clear();
             // The empty entry lets a jump target be cleared.
             colRepeatTarget.Items.Add("");
-            colRepeatTarget.Items.AddRange(ls.ToArray());
+            colRepeatTarget.Items.AddRange(stepNames.ToArray());
         }
 
         /// <summary>
@@ -712,10 +712,10 @@ namespace QuadSequencer.Forms
         {
             EndEditing();
             // The new row keeps the column of the current cell, or Name if there is none.
-            int lastcelcol = (dgvGrid.CurrentCell != null) ? dgvGrid.CurrentCell.ColumnIndex : colName.Index;
+            int lastcellcol = (dgvGrid.CurrentCell != null) ? dgvGrid.CurrentCell.ColumnIndex : colName.Index;
             int n = dgvGrid.Rows.Add(NewRow());
             EnableDisableRepeatCountColumn(n);
-            dgvGrid.CurrentCell = dgvGrid[lastcelcol, n];
+            dgvGrid.CurrentCell = dgvGrid[lastcellcol, n];
             UpdateProgramFromGrid();
             PostProgramUpdate();
             return n;
@@ -733,10 +733,10 @@ namespace QuadSequencer.Forms
                 return 0;
             }
             int n = dgvGrid.CurrentCell.RowIndex;
-            int lastcelcol = (dgvGrid.CurrentCell != null) ? dgvGrid.CurrentCell.ColumnIndex : colName.Index;
+            int lastcellcol = (dgvGrid.CurrentCell != null) ? dgvGrid.CurrentCell.ColumnIndex : colName.Index;
             dgvGrid.Rows.Insert(n, NewRow());
             EnableDisableRepeatCountColumn(n);
-            dgvGrid.CurrentCell = dgvGrid[lastcelcol, n];
+            dgvGrid.CurrentCell = dgvGrid[lastcellcol, n];
             UpdateProgramFromGrid();
             PostProgramUpdate();
             return n;
