@@ -198,7 +198,7 @@ namespace QuadSequencer.Forms
             Device.OnErrorWarningEvent += new HW.I430.ErrorWarningEventHandler(OnErrorWarning);
             Device.OnArmedChanged += new HW.I430.ArmedChangedEventHandler(OnArmedChanged);
 
-            if (Device as HW.Sim430 != null)
+            if (Device is HW.Sim430)
             {
                 // The simulator menu item is kept only while a Sim430 is in use; Contains stops it
                 // being added twice.

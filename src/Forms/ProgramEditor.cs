@@ -217,8 +217,7 @@ namespace QuadSequencer.Forms
             DataGridView dgv = sender as DataGridView;
             if (e.RowIndex == -1) return;
             if (!(dgv.Columns[e.ColumnIndex] is DataGridViewComboBoxColumn)) return;
-            DataGridViewComboBoxCell c = (DataGridViewComboBoxCell)dgv[e.ColumnIndex, e.RowIndex];
-            dgv.CurrentCell = c;
+            dgv.CurrentCell = dgv[e.ColumnIndex, e.RowIndex];
             dgv.BeginEdit(true);
             DataGridViewComboBoxEditingControl ecc = dgv.EditingControl as DataGridViewComboBoxEditingControl;
             if (ecc != null)
@@ -349,12 +348,11 @@ namespace QuadSequencer.Forms
             DataGridViewComboBoxEditingControl cb = sender as DataGridViewComboBoxEditingControl;
             if (cb == null) return;
             DataGridView dgv = cb.EditingControlDataGridView;
-            object o = cb.Text;
             int v;
             // Validate that number is an integer; the mode names follow "<Enter V>" in the list
-            if (!(o is string) || !Int32.TryParse(o as string, out v))
+            if (!Int32.TryParse(cb.Text, out v))
             {
-                e.Cancel = cb.Items.IndexOf(o) < 1;
+                e.Cancel = cb.Items.IndexOf(cb.Text) < 1;
                 return;
             }
             // Convert 0 to ground
@@ -404,9 +402,8 @@ namespace QuadSequencer.Forms
         {
             // Delete a repeat target if the target no longer exists
             List<string> names = new List<string>();
-            foreach (object o in dgvGrid.Rows)
+            foreach (DataGridViewRow row in dgvGrid.Rows)
             {
-                DataGridViewRow row = o as DataGridViewRow;
                 string s =row.Cells[colName.Index].Value as string;
                 if (!string.IsNullOrEmpty(s)) names.Add(s);
             }
