@@ -362,10 +362,7 @@ namespace QuadSequencer.Forms
                 return;
             }
             // Cap extreme values
-            if (v > I430.MaxVoltage) v = I430.MaxVoltage;
-            else if (v < 0 && v > -I430.MinVoltage) v = -I430.MinVoltage;
-            else if (v < -I430.MaxVoltage) v = -I430.MaxVoltage;
-            else if (v >= 0 && v < I430.MinVoltage) v = I430.MinVoltage;
+            v = I430.LimitVoltage(v);
 
             // Add our new voltage as an option
             SetGridComboOptions(v);

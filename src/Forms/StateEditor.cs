@@ -57,8 +57,7 @@ namespace QuadSequencer.Forms
                 return mode;
             if (voltage == 0)
                 return QHVS.Mode.Ground;
-            int v = Math.Min(Math.Max(Math.Abs(voltage), I430.MinVoltage), I430.MaxVoltage);
-            voltage = voltage < 0 ? -v : v;
+            voltage = I430.LimitVoltage(voltage);
             return mode;
         }
 

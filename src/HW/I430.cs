@@ -19,6 +19,18 @@ namespace QuadSequencer.HW
         public const int MinVoltage = 100;
         public const int MaxVoltage = 3000;
 
+        /// <summary>
+        /// Pulls a voltage into ±MinVoltage..±MaxVoltage; 0 goes to MinVoltage.
+        /// </summary>
+        public static int LimitVoltage(int v)
+        {
+            if (v > MaxVoltage) v = MaxVoltage;
+            else if (v < 0 && v > -MinVoltage) v = -MinVoltage;
+            else if (v < -MaxVoltage) v = -MaxVoltage;
+            else if (v >= 0 && v < MinVoltage) v = MinVoltage;
+            return v;
+        }
+
         public QHVS.State State;
         public HardwareSettings HWSettings;
 
